@@ -6,6 +6,7 @@ using static XUiC_TargetBar;
 NOTES: Target bar for player names and not health bars for entities.
 */
 
+[HarmonyPatch]
 public class PlayerTargetHealthBar {
     /// <summary>
     /// Set by the prefix once the bar's visibility is changed to players-only. It stays set

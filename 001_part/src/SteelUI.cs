@@ -164,6 +164,7 @@ public class SteelUI
     /// Patching the base class makes this run for every controller's bindings. The type check sends
     /// everything but equipment stacks to the game's getter.
     /// </summary>
+    [HarmonyPrefix]
     [HarmonyPatch(typeof(XUiController), "GetBindingValue")]
     public static bool prefix(string _bindingName, ref string _value, ref bool __result, XUiController __instance)
     {
@@ -568,6 +569,7 @@ public class SteelUI
         return true;
     }
 
+    [HarmonyPrefix]
     [HarmonyPatch(typeof(XUiC_EquipmentStack), "Update")]
     public static void prefix(XUiController __instance, bool ___isDirty)
     {
@@ -577,6 +579,7 @@ public class SteelUI
         }
     }
 
+    [HarmonyPrefix]
     [HarmonyPatch(typeof(XUiC_CollectedItemList), "SetYOffset")]
     public static bool prefix()
     {
