@@ -32,27 +32,29 @@ public class WorldTests : ModTest
 		Assert.Equal((1f, 0f), (player.Buffs.GetCustomVar("BloodMoonActive"), player.Buffs.GetCustomVar("BloodMoon_KillCount")));
 	}
 
+	// The game asks whether it is blood moon time at that moment of Time.time.
+	static void AskAt(float time)
+	{
+		Time.time = time;
+		world.aiDirector.BloodMoonComponent.IsBloodMoonTime();
+	}
+
 	[Fact]
 	public void BloodMoonPushIsThrottledAndFollowsPlayerCount()
 	{
 		EntityPlayer player = BloodMoonNight(1000f);
 		world.worldTime = 7 * 24000 + 5000;
-		Time.time = 1002f;
-		world.aiDirector.BloodMoonComponent.IsBloodMoonTime();
+		AskAt(1002f);
 		Assert.Equal(1f, player.Buffs.GetCustomVar("BloodMoonActive"));
-		Time.time = 1004f;
-		world.aiDirector.BloodMoonComponent.IsBloodMoonTime();
+		AskAt(1004f);
 		Assert.Equal(0f, player.Buffs.GetCustomVar("BloodMoonActive"));
 		// No change pushes nothing, yet the clock restarts.
 		player.Buffs.SetCustomVar("BloodMoon_KillCount", 5f);
-		Time.time = 1008f;
-		world.aiDirector.BloodMoonComponent.IsBloodMoonTime();
+		AskAt(1008f);
 		world.Players.Add(new EntityPlayer());
-		Time.time = 1010f;
-		world.aiDirector.BloodMoonComponent.IsBloodMoonTime();
+		AskAt(1010f);
 		Assert.Equal(5f, player.Buffs.GetCustomVar("BloodMoon_KillCount"));
-		Time.time = 1012f;
-		world.aiDirector.BloodMoonComponent.IsBloodMoonTime();
+		AskAt(1012f);
 		Assert.Equal(0f, player.Buffs.GetCustomVar("BloodMoon_KillCount"));
 	}
 
