@@ -51,6 +51,11 @@ public class CompassTests : ModTest
 		Assert.Equal(new Color(1f, 0.5f, 0.5f), sprites[0].color);
 		Assert.Null(sprites[1].spriteName);
 
+		// With vertical icons too, it may take the last free sprite.
+		zone.ShowVerticalCompassIcons = true;
+		sprites = Draw(1, Marker(100f, 110f, zone));
+		Assert.Equal("hot", sprites[0].spriteName);
+
 		// With one sprite, the second marker is not drawn over the first.
 		sprites = Draw(1, Marker(100f, 150f), Marker(150f, 150f));
 		Assert.Equal(0f, sprites[0].transform.localPosition.x, 0.5f);

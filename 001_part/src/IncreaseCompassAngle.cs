@@ -98,12 +98,12 @@ public class IncreaseCompassAngle{
 									Color a2 = currentCompassSettings.HotZone.Color;
 									__instance.waypointSpriteList[waypointSpriteIndex].color = Color.Lerp(a2, Color.red, num3 * 4f);
 									waypointSpriteIndex++;
-									// A hot-zone marker uses up this sprite, so the normal icon
-									// below is skipped.
+									// A hot-zone marker uses up this sprite, so the vertical and
+									// normal icons below are skipped.
 									flag = false;
 								}
 							}
-							if (currentCompassSettings.ShowVerticalCompassIcons)
+							if (flag && currentCompassSettings.ShowVerticalCompassIcons)
 							{
 								__instance.waypointSpriteList[waypointSpriteIndex].flip = UIBasicSprite.Flip.Nothing;
 								float num5 = localPlayer.GetPosition().y - Origin.position.y;
@@ -135,7 +135,7 @@ public class IncreaseCompassAngle{
 									__instance.waypointSpriteList[waypointSpriteIndex].color = (navObject.UseOverrideColor ? navObject.OverrideColor : currentCompassSettings.Color);
 									// The pulse also grows the icon by up to 0.25 during the upper
 									// half of each cycle.
-									if (currentCompassSettings.HasPulse && (navObject.GetPosition() - entity.GetPosition()).magnitude <= 6f)
+									if (currentCompassSettings.HasPulse && (navObject.GetPosition() - (entity.GetPosition() - Origin.position)).magnitude <= 6f)
 									{
 										Color a3 = navObject.UseOverrideColor ? navObject.OverrideColor : currentCompassSettings.Color;
 										float t = Mathf.PingPong(Time.time, 0.5f);
