@@ -33,15 +33,15 @@ public class IncreaseCompassAngle{
 	{
 		// Half-width reach in pixels with ScaleMod1 at 0.5. A 600-wide compass gives 300, the
 		// offset used for the edge position.
-		float num = __instance.ViewComponent.Size.x * ScaleMod1;
+		float halfWidth = __instance.ViewComponent.Size.x * ScaleMod1;
 		// Pixels per degree. For example, 300 / 90 gives about 3.33, so a marker at 90 degrees
 		// lands exactly on the edge.
-		ScaleMod3 = num / MaxCompassAngle;
+		ScaleMod3 = halfWidth / MaxCompassAngle;
 		Transform transform = localPlayer.playerCamera.transform;
 		// When mounted, distances are measured from the vehicle rather than from the player.
 		Entity entity = (localPlayer.AttachedToEntity != null) ? localPlayer.AttachedToEntity : localPlayer;
-		Vector2 b = new Vector2(entity.GetPosition().x, entity.GetPosition().z);
-		Vector2 a = new Vector2(transform.forward.x, transform.forward.z).normalized;
+		Vector2 entityPosition = new Vector2(entity.GetPosition().x, entity.GetPosition().z);
+		Vector2 facing = new Vector2(transform.forward.x, transform.forward.z).normalized;
 		List<NavObject> navObjectList = NavObjectManager.Instance.NavObjectList;
 		for (int i = 0; i < navObjectList.Count; i++)
 		{
@@ -59,10 +59,10 @@ public class IncreaseCompassAngle{
 					NavObjectCompassSettings currentCompassSettings = navObject.CurrentCompassSettings;
 					// Adding Origin.position gives the marker the same coordinate frame as the
 					// entity position it is compared with.
-					Vector2 b2 = new Vector2(navObject.GetPosition().x + Origin.position.x, navObject.GetPosition().z + Origin.position.z) - b;
-					float magnitude = b2.magnitude;
-					bool flag = true;
-					string text = navObject.GetSpriteName(currentCompassSettings);
+					Vector2 toMarker = new Vector2(navObject.GetPosition().x + Origin.position.x, navObject.GetPosition().z + Origin.position.z) - entityPosition;
+					float magnitude = toMarker.magnitude;
+					bool drawIcon = true;
+					string spriteName = navObject.GetSpriteName(currentCompassSettings);
 					float maxDistance = navObject.GetMaxDistance(currentCompassSettings, localPlayer);
 					// A maximum distance of -1 means there is no distance limit.
 					if (maxDistance == -1f || magnitude <= maxDistance)
@@ -72,108 +72,108 @@ public class IncreaseCompassAngle{
 							__instance.waypointSpriteList[waypointSpriteIndex].depth = 12 + currentCompassSettings.DepthOffset;
 							if (currentCompassSettings.HotZone != null)
 							{
-								float num2 = 1f;
+								float hotZoneDistance = 1f;
 								if (currentCompassSettings.HotZone.HotZoneType == NavObjectCompassSettings.HotZoneSettings.HotZoneTypes.EntitySense)
 								{
 									float extraData = navObject.ExtraData;
-									num2 = EffectManager.GetValue(PassiveEffects.EntityDetectionRange, null, extraData, localPlayer, null, default(FastTags<TagGroup.Global>), true, true, true, true, true, 1, true, false);
+									hotZoneDistance = EffectManager.GetValue(PassiveEffects.EntityDetectionRange, null, extraData, localPlayer, null, default(FastTags<TagGroup.Global>), true, true, true, true, true, 1, true, false);
 									// The detection range is capped by the marker's own ExtraData
 									// value.
-									num2 = Mathf.Clamp(num2, 0f, extraData);
+									hotZoneDistance = Mathf.Clamp(hotZoneDistance, 0f, extraData);
 								}
 								else if (currentCompassSettings.HotZone.HotZoneType == NavObjectCompassSettings.HotZoneSettings.HotZoneTypes.Custom)
 								{
-									num2 = currentCompassSettings.HotZone.CustomDistance;
+									hotZoneDistance = currentCompassSettings.HotZone.CustomDistance;
 								}
-								if (magnitude < num2)
+								if (magnitude < hotZoneDistance)
 								{
 									// This cycles between 0 and 0.25, so the hot-zone icon swells
 									// between 1.25x and 1.5x size and turns red as it peaks.
-									float num3 = Mathf.PingPong(Time.time, 0.25f);
-									float num4 = 1.25f + num3;
+									float pulse = Mathf.PingPong(Time.time, 0.25f);
+									float pulseScale = 1.25f + pulse;
 									__instance.waypointSpriteList[waypointSpriteIndex].atlas = __instance.xui.GetAtlasByName("UIAtlas", currentCompassSettings.HotZone.SpriteName);
 									__instance.waypointSpriteList[waypointSpriteIndex].spriteName = currentCompassSettings.HotZone.SpriteName;
-									__instance.waypointSpriteList[waypointSpriteIndex].SetDimensions((int)(25f * num4), (int)(25f * num4));
-									__instance.waypointSpriteList[waypointSpriteIndex].transform.localPosition = new Vector3(num, -24f);
-									Color a2 = currentCompassSettings.HotZone.Color;
-									__instance.waypointSpriteList[waypointSpriteIndex].color = Color.Lerp(a2, Color.red, num3 * 4f);
+									__instance.waypointSpriteList[waypointSpriteIndex].SetDimensions((int)(25f * pulseScale), (int)(25f * pulseScale));
+									__instance.waypointSpriteList[waypointSpriteIndex].transform.localPosition = new Vector3(halfWidth, -24f);
+									Color hotZoneColor = currentCompassSettings.HotZone.Color;
+									__instance.waypointSpriteList[waypointSpriteIndex].color = Color.Lerp(hotZoneColor, Color.red, pulse * 4f);
 									waypointSpriteIndex++;
 									// A hot-zone marker uses up this sprite, so the vertical and
 									// normal icons below are skipped.
-									flag = false;
+									drawIcon = false;
 								}
 							}
-							if (flag && currentCompassSettings.ShowVerticalCompassIcons)
+							if (drawIcon && currentCompassSettings.ShowVerticalCompassIcons)
 							{
 								__instance.waypointSpriteList[waypointSpriteIndex].flip = UIBasicSprite.Flip.Nothing;
-								float num5 = localPlayer.GetPosition().y - Origin.position.y;
-								if (navObject.GetPosition().y < num5 + currentCompassSettings.ShowDownOffset)
+								float playerHeight = localPlayer.GetPosition().y - Origin.position.y;
+								if (navObject.GetPosition().y < playerHeight + currentCompassSettings.ShowDownOffset)
 								{
-									text = currentCompassSettings.DownSpriteName;
+									spriteName = currentCompassSettings.DownSpriteName;
 								}
-								else if (navObject.GetPosition().y > num5 + currentCompassSettings.ShowUpOffset)
+								else if (navObject.GetPosition().y > playerHeight + currentCompassSettings.ShowUpOffset)
 								{
-									text = currentCompassSettings.UpSpriteName;
+									spriteName = currentCompassSettings.UpSpriteName;
 								}
 								__instance.waypointSpriteList[waypointSpriteIndex].depth = 100;
-								__instance.waypointSpriteList[waypointSpriteIndex].atlas = __instance.xui.GetAtlasByName("UIAtlas", text);
-								__instance.waypointSpriteList[waypointSpriteIndex].spriteName = text;
+								__instance.waypointSpriteList[waypointSpriteIndex].atlas = __instance.xui.GetAtlasByName("UIAtlas", spriteName);
+								__instance.waypointSpriteList[waypointSpriteIndex].spriteName = spriteName;
 							}
-							if (flag)
+							if (drawIcon)
 							{
-								Vector2 normalized = b2.normalized;
+								Vector2 normalized = toMarker.normalized;
 								// Markers outside the angle keep their sprite slot but become
 								// invisible. The sprite index is not advanced, so the next marker
 								// reuses that slot.
-								if (!currentCompassSettings.IconClamped && Vector2.Angle(normalized, a) > MaxCompassAngle)
+								if (!currentCompassSettings.IconClamped && Vector2.Angle(normalized, facing) > MaxCompassAngle)
 								{
 									__instance.waypointSpriteList[waypointSpriteIndex].color = Color.clear;
 								}
 								else
 								{
-									float num6 = navObject.GetCompassIconScale(magnitude);
+									float iconScale = navObject.GetCompassIconScale(magnitude);
 									__instance.waypointSpriteList[waypointSpriteIndex].color = (navObject.UseOverrideColor ? navObject.OverrideColor : currentCompassSettings.Color);
 									// The pulse also grows the icon by up to 0.25 during the upper
 									// half of each cycle.
 									if (currentCompassSettings.HasPulse && (navObject.GetPosition() - (entity.GetPosition() - Origin.position)).magnitude <= 6f)
 									{
-										Color a3 = navObject.UseOverrideColor ? navObject.OverrideColor : currentCompassSettings.Color;
+										Color pulseColor = navObject.UseOverrideColor ? navObject.OverrideColor : currentCompassSettings.Color;
 										float t = Mathf.PingPong(Time.time, 0.5f);
-										__instance.waypointSpriteList[waypointSpriteIndex].color = Color.Lerp(Color.grey, a3, t * 4f);
+										__instance.waypointSpriteList[waypointSpriteIndex].color = Color.Lerp(Color.grey, pulseColor, t * 4f);
 										if (t > 0.25f)
 										{
-											num6 += t - 0.25f;
+											iconScale += t - 0.25f;
 										}
 									}
-									__instance.waypointSpriteList[waypointSpriteIndex].atlas = __instance.xui.GetAtlasByName("UIAtlas", text);
-									__instance.waypointSpriteList[waypointSpriteIndex].spriteName = text;
-									__instance.waypointSpriteList[waypointSpriteIndex].SetDimensions((int)(22f * num6), (int)(22f * num6));
+									__instance.waypointSpriteList[waypointSpriteIndex].atlas = __instance.xui.GetAtlasByName("UIAtlas", spriteName);
+									__instance.waypointSpriteList[waypointSpriteIndex].spriteName = spriteName;
+									__instance.waypointSpriteList[waypointSpriteIndex].SetDimensions((int)(22f * iconScale), (int)(22f * iconScale));
 									// Only clamped icons reach the else branch. They are pinned to
-									// the nearest edge at plus or minus num.
-									if (Vector2.Angle(normalized, a) <= MaxCompassAngle)
+									// the nearest edge at plus or minus halfWidth.
+									if (Vector2.Angle(normalized, facing) <= MaxCompassAngle)
 									{
-										__instance.waypointSpriteList[waypointSpriteIndex].transform.localPosition = new Vector3((Vector2.SignedAngle(normalized, a) * ScaleMod3), -16);
+										__instance.waypointSpriteList[waypointSpriteIndex].transform.localPosition = new Vector3((Vector2.SignedAngle(normalized, facing) * ScaleMod3), -16);
 									}
 									else
 									{
-										__instance.waypointSpriteList[waypointSpriteIndex].transform.localPosition = new Vector3((Vector2.SignedAngle(normalized, a) < 0.0 ? -num : num), -16);
+										__instance.waypointSpriteList[waypointSpriteIndex].transform.localPosition = new Vector3((Vector2.SignedAngle(normalized, facing) < 0.0 ? -halfWidth : halfWidth), -16);
 									}
 									if (!navObject.IsActive)
 									{
-										Color a4 = navObject.UseOverrideColor ? navObject.OverrideColor : currentCompassSettings.Color;
+										Color fadeColor = navObject.UseOverrideColor ? navObject.OverrideColor : currentCompassSettings.Color;
 										if (currentCompassSettings.MinFadePercent != -1f)
 										{
 											// MinFadePercent sets a lower limit on the fade factor
 											// applied to the colour of inactive markers.
-											if (currentCompassSettings.MinFadePercent > num6)
+											if (currentCompassSettings.MinFadePercent > iconScale)
 											{
-												num6 = currentCompassSettings.MinFadePercent;
+												iconScale = currentCompassSettings.MinFadePercent;
 											}
-											__instance.waypointSpriteList[waypointSpriteIndex].color = a4 * num6;
+											__instance.waypointSpriteList[waypointSpriteIndex].color = fadeColor * iconScale;
 										}
 										else
 										{
-											__instance.waypointSpriteList[waypointSpriteIndex].color = a4;
+											__instance.waypointSpriteList[waypointSpriteIndex].color = fadeColor;
 										}
 									}
 									waypointSpriteIndex++;
