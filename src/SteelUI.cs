@@ -88,8 +88,8 @@ public class SteelUI
             {
                 // The second and third elements fill the two-digit slots; e.g. 7 and 5 show
                 // "07:05".
-                var (_, day, time) = GameUtils.WorldTimeToElements(GameManager.Instance.World.worldTime);
-                _value = timeFormatter.Format(day, time);
+                var (_, hour, minute) = GameUtils.WorldTimeToElements(GameManager.Instance.World.worldTime);
+                _value = timeFormatter.Format(hour, minute);
 
             }
             else
@@ -168,11 +168,11 @@ public class SteelUI
     [HarmonyPatch(typeof(XUiController), "GetBindingValue")]
     public static bool prefix(string _bindingName, ref string _value, ref bool __result, XUiController __instance)
     {
-        if (__instance is XUiC_EquipmentStack stack1)
+        if (__instance is XUiC_EquipmentStack stack)
         {
             if (_bindingName == "durabilitycolor"){
                 // A missing item counts as quality 0 for the colour.
-                _value = SteelUI.durabilitycolorFormatter.Format(QualityInfo.GetQualityColor(stack1.itemValue?.Quality ?? 0));
+                _value = SteelUI.durabilitycolorFormatter.Format(QualityInfo.GetQualityColor(stack.itemValue?.Quality ?? 0));
                 __result = true;
                 return false;
             }
@@ -180,7 +180,7 @@ public class SteelUI
             if (_bindingName == "notempty")
             {
                 // Equipment with quality 0 counts as empty.
-                if (stack1.itemValue == null || stack1.itemValue.Quality == 0)
+                if (stack.itemValue == null || stack.itemValue.Quality == 0)
                     _value = "false";
                 else
                     _value = "true";
@@ -490,20 +490,20 @@ public class SteelUI
         if (bindingName == "stathealthchange")
         {
             if (__instance.LocalPlayer != null){
-                float num = XUiM_Player.GetHealth(__instance.LocalPlayer);
+                float health = XUiM_Player.GetHealth(__instance.LocalPlayer);
                 // Health above 1000 shows "0" instead of a change.
-                if (num > 1000f){
+                if (health > 1000f){
                     value = "0";
                 }else{
                     // Current minus max, plus the pending heal and regeneration per second; e.g.
                     // 80 - 100 + 30 + 0 shows "+10". Negative results carry their own minus sign.
-                    int num2 = (int)(num - XUiM_Player.GetMaxHealth(__instance.LocalPlayer) + (__instance.LocalPlayer.Buffs.GetCustomVar(".healHealthAmountDisplay"))
+                    int healthChange = (int)(health - XUiM_Player.GetMaxHealth(__instance.LocalPlayer) + (__instance.LocalPlayer.Buffs.GetCustomVar(".healHealthAmountDisplay"))
                                     + EffectManager.GetValue(PassiveEffects.HealthReturnPerSec, null, 0f, __instance.LocalPlayer, null, XUiM_Player.playerFastTags));
-                    string text3 = "";
-                    if (num2 > 0)
-                        text3 = "+";
+                    string sign = "";
+                    if (healthChange > 0)
+                        sign = "+";
 
-                    value = text3 + num2;
+                    value = sign + healthChange;
                 }
             }else{
                 value = "-";
@@ -515,13 +515,13 @@ public class SteelUI
         if (bindingName == "statstaminachange")
         {
             if (__instance.LocalPlayer != null){
-                int num3 = (int)(XUiM_Player.GetStamina(__instance.LocalPlayer) - XUiM_Player.GetMaxStamina(__instance.LocalPlayer) + EffectManager.GetValue(PassiveEffects.StaminaReturnPerSec, null, 0f, __instance.LocalPlayer, null, XUiM_Player.playerFastTags));
+                int staminaChange = (int)(XUiM_Player.GetStamina(__instance.LocalPlayer) - XUiM_Player.GetMaxStamina(__instance.LocalPlayer) + EffectManager.GetValue(PassiveEffects.StaminaReturnPerSec, null, 0f, __instance.LocalPlayer, null, XUiM_Player.playerFastTags));
                 // Gains are clamped to "0", so only a shortfall appears, and never with a "+"
                 // sign.
-                if (num3 > 0){
+                if (staminaChange > 0){
                     value = "0";
                 }else{
-                    value = num3.ToString();
+                    value = staminaChange.ToString();
                 }
             }else{
                 value = "-";
@@ -535,12 +535,12 @@ public class SteelUI
             if (__instance.LocalPlayer != null){
                 // Current minus max plus the pending "$waterAmountAdd"; e.g. 60 - 100 + 50 shows
                 // "+10".
-                int num4 = (int)(XUiM_Player.GetWater(__instance.LocalPlayer) - XUiM_Player.GetWaterMax(__instance.LocalPlayer) + __instance.LocalPlayer.Buffs.GetCustomVar("$waterAmountAdd"));
-                string text5 = "";
-                if (num4 > 0){
-                    text5 = "+";
+                int waterChange = (int)(XUiM_Player.GetWater(__instance.LocalPlayer) - XUiM_Player.GetWaterMax(__instance.LocalPlayer) + __instance.LocalPlayer.Buffs.GetCustomVar("$waterAmountAdd"));
+                string sign = "";
+                if (waterChange > 0){
+                    sign = "+";
                 }
-                value = text5 + num4;
+                value = sign + waterChange;
             }else{
                 value = "-";
             }
@@ -552,12 +552,12 @@ public class SteelUI
         {
             if (__instance.LocalPlayer != null){
                 // Same rule as water, using the pending "$foodAmountAdd".
-                int num5 = (int)(XUiM_Player.GetFood(__instance.LocalPlayer) - XUiM_Player.GetFoodMax(__instance.LocalPlayer) + __instance.LocalPlayer.Buffs.GetCustomVar("$foodAmountAdd"));
-                string text6 = "";
-                if (num5 > 0)
-                    text6 = "+";
+                int foodChange = (int)(XUiM_Player.GetFood(__instance.LocalPlayer) - XUiM_Player.GetFoodMax(__instance.LocalPlayer) + __instance.LocalPlayer.Buffs.GetCustomVar("$foodAmountAdd"));
+                string sign = "";
+                if (foodChange > 0)
+                    sign = "+";
 
-                value = text6 + num5;
+                value = sign + foodChange;
             }else{
                 value = "-";
             }
