@@ -23,11 +23,11 @@ public class PlayerTargetHealthBar {
             // When the flag is set, the bar is hidden for any target that is not a player.
             if(__instance.Target as EntityPlayer != null)
             {
-                ((XUiController)__instance).viewComponent.isVisible = true;
+                __instance.viewComponent.isVisible = true;
             }
             else
             {
-                ((XUiController)__instance).viewComponent.isVisible = false;
+                __instance.viewComponent.isVisible = false;
             }
         }
     }

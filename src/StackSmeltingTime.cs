@@ -38,7 +38,7 @@ public class StackSmeltingTime
                 ((XUiC_ItemStack)___itemControllers[i]).timer.IsVisible = true;
 
                 // Show minutes and seconds
-                ((XUiC_ItemStack)___itemControllers[i]).timer.Text = string.Format("{0:00}" + ":" + "{1:00}", (int)(timeLeft / 60f), (int)(timeLeft % 60f));
+                ((XUiC_ItemStack)___itemControllers[i]).timer.Text = string.Format("{0:00}:{1:00}", (int)(timeLeft / 60f), (int)(timeLeft % 60f));
             }
             else
             {

@@ -46,7 +46,7 @@ public class SteelUI
         {
             if (___LocalPlayer != null && XUi.IsGameRunning())
             {
-                _value = ((EntityPlayer)___LocalPlayer).gameStage.ToString();
+                _value = ___LocalPlayer.gameStage.ToString();
             }
             else
                 _value = "-";
@@ -58,7 +58,7 @@ public class SteelUI
         {
             if (___LocalPlayer != null && XUi.IsGameRunning())
             {
-                _value = ((EntityPlayer)___LocalPlayer).GetHighestPartyLootStage(0.0f, 0.0f).ToString();
+                _value = ___LocalPlayer.GetHighestPartyLootStage(0.0f, 0.0f).ToString();
 
             }
             else
@@ -242,7 +242,7 @@ public class SteelUI
             return;
         
         float value = 0f;
-        if (__result != false)
+        if (__result)
             value = 1f;
 
         // Pushes only on a change. A player joining or leaving therefore also resets every kill
@@ -277,10 +277,10 @@ public class SteelUI
         
         // The game's handler never runs; party XP, the stats flag and the quest event are all done
         // here.
-        _xp = ((EntityAlive)_player).Progression.AddLevelExp(_xp, "_xpFromParty");
-        ((Entity) _player).bPlayerStatsChanged = true;
+        _xp = _player.Progression.AddLevelExp(_xp, "_xpFromParty");
+        _player.bPlayerStatsChanged = true;
         // An entity id of -1 passes no victim to the quest system.
-        QuestEventManager.Current.EntityKilled((EntityAlive) _player, _entityID == -1 ? null : __instance.m_World.GetEntity(_entityID) as EntityAlive);
+        QuestEventManager.Current.EntityKilled(_player, _entityID == -1 ? null : __instance.m_World.GetEntity(_entityID) as EntityAlive);
         return false;
     }
 
@@ -315,7 +315,7 @@ public class SteelUI
         if (bindingName == "playergamestage")
         {
             if (__instance.LocalPlayer != null){
-                value = ((EntityPlayer)__instance.LocalPlayer).gameStage.ToString();
+                value = __instance.LocalPlayer.gameStage.ToString();
             }else{
                 value = "-";
             }
@@ -326,7 +326,7 @@ public class SteelUI
         if (bindingName == "playerlootstage")
         {
             if (__instance.LocalPlayer != null){
-                value = ((EntityPlayer)__instance.LocalPlayer).GetHighestPartyLootStage(0f, 0f).ToString();
+                value = __instance.LocalPlayer.GetHighestPartyLootStage(0f, 0f).ToString();
             }else{
                 value = "-";
             }
@@ -349,7 +349,7 @@ public class SteelUI
         if (bindingName == "playerzombiekills")
         {
             if (__instance.LocalPlayer != null){
-                value = XUiM_Player.GetZombieKills((EntityPlayer)__instance.LocalPlayer).ToString();
+                value = XUiM_Player.GetZombieKills(__instance.LocalPlayer).ToString();
             }else{
                 value = "-";
             }
@@ -361,7 +361,7 @@ public class SteelUI
         {
             if (__instance.LocalPlayer != null){
                 // Truncated percentage; e.g. 1.25 shows 125.
-                float percentWalkSpeed = EffectManager.GetValue(PassiveEffects.MoveSpeedAggro, null, 0f, (EntityAlive)__instance.LocalPlayer, null, XUiM_Player.playerFastTags) * 100f;
+                float percentWalkSpeed = EffectManager.GetValue(PassiveEffects.MoveSpeedAggro, null, 0f, __instance.LocalPlayer, null, XUiM_Player.playerFastTags) * 100f;
                 value = ((int)percentWalkSpeed).ToString();
             }else{
                 value = "-";
@@ -372,7 +372,7 @@ public class SteelUI
 
         if (bindingName == "playerxpcolor") { 
             if (__instance.LocalPlayer != null){
-                if (((EntityAlive)__instance.LocalPlayer).Progression.ExpDeficit > 0){
+                if (__instance.LocalPlayer.Progression.ExpDeficit > 0){
                     value = "150,0,0";
                 }else{
                     value = "128,4,128";
@@ -391,7 +391,7 @@ public class SteelUI
                 SteelUI.playerXpToNextLevelPerc = XUiM_Player.GetLevelPercent(__instance.LocalPlayer);
                 // The next level is clamped to 1..ClampExpCostAtLevel, so levels past the cap show
                 // the cap's cost.
-                SteelUI.playerXpToNextLevel = ((EntityAlive)__instance.LocalPlayer).Progression.getExpForLevel(Mathf.Clamp((SteelUI.playerLevel + 1), 1, Progression.ClampExpCostAtLevel));
+                SteelUI.playerXpToNextLevel = __instance.LocalPlayer.Progression.getExpForLevel(Mathf.Clamp((SteelUI.playerLevel + 1), 1, Progression.ClampExpCostAtLevel));
                 // Progress fraction times the next level's cost; e.g. 0.25 of 4000 shows 1000.
                 float trueXP = SteelUI.playerXpToNextLevelPerc * SteelUI.playerXpToNextLevel;
                 value = "" + (int)trueXP;
@@ -419,7 +419,7 @@ public class SteelUI
             if (__instance.LocalPlayer != null){
                 value = SteelUI.playerLevel.ToString();
                 // A trailing "*" marks unspent skill points.
-                if (((EntityAlive)__instance.LocalPlayer).Progression.SkillPoints > 0)
+                if (__instance.LocalPlayer.Progression.SkillPoints > 0)
                     value = value + "*";
             }else{
                 value = "-";
@@ -442,7 +442,7 @@ public class SteelUI
         if (bindingName == "playerxpdeficit")
         {
             if (__instance.LocalPlayer != null){
-                value = ((EntityAlive)__instance.LocalPlayer).Progression.ExpDeficit.ToString();
+                value = __instance.LocalPlayer.Progression.ExpDeficit.ToString();
             }else{
                 value = "-";
             }
@@ -453,7 +453,7 @@ public class SteelUI
         if (bindingName == "playerstamina")
         {
             if (__instance.LocalPlayer != null){
-                value = ((int)((EntityAlive)__instance.LocalPlayer).Stamina).ToString();
+                value = ((int)__instance.LocalPlayer.Stamina).ToString();
             }else{
                 value = "-";
             }
@@ -465,7 +465,7 @@ public class SteelUI
         {
             if (__instance.LocalPlayer != null){
                 // Adding 0.5 before truncating rounds: 49.5 shows 50, 49.4 shows 49.
-                float food = XUiM_Player.GetFood((EntityPlayer)__instance.LocalPlayer) + 0.5f;
+                float food = XUiM_Player.GetFood(__instance.LocalPlayer) + 0.5f;
                 value = ((int)food).ToString();
             }else{
                 value = "-";
@@ -477,7 +477,7 @@ public class SteelUI
         if (bindingName == "playerwater")
         {
             if (__instance.LocalPlayer != null){
-                float water = XUiM_Player.GetWater((EntityPlayer)__instance.LocalPlayer) + 0.5f;
+                float water = XUiM_Player.GetWater(__instance.LocalPlayer) + 0.5f;
                 value = ((int)water).ToString();
             }else{
                 value = "-";

@@ -30,7 +30,7 @@ public class SteelUI15SlotsToolbelt
 				SteelUI15SlotsToolbelt.DisplayWidth = Display.main.renderingWidth;
 
 				// 3440 * 1440
-				if (((float)SteelUI15SlotsToolbelt.DisplayWidth / (float)Display.main.renderingHeight) > 2.0f)
+				if ((float)SteelUI15SlotsToolbelt.DisplayWidth / Display.main.renderingHeight > 2.0f)
 					SteelUI15SlotsToolbelt.ToolbeltOffset = "-615";
 				else
 					SteelUI15SlotsToolbelt.ToolbeltOffset = "-510";
